@@ -1,249 +1,129 @@
-using _4_In_A_Row_SL.BL;
-using Microsoft.Phone.Controls;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using System.Windows.Navigation;
 using System.Windows.Threading;
+using Microsoft.Phone.Controls;
+using System.Windows.Navigation;
+using System.Resources;
 
-namespace _4_In_A_Row_SL
-{
-    /// <summary>
-    /// Menu page that loops a computer-versus-computer demo behind three player-type labels and a
-    /// Start label; the demo board is cut to 4 rows.
-    /// </summary>
-    public class MainMenu : PhoneApplicationPage
-    {
-        internal Grid LayoutRoot;
+namespace _4_In_A_Row_SL {
+    public partial class GamePage : PhoneApplicationPage {
 
-        internal Canvas ContentPanel;
+      internal Grid LayoutRoot;
 
-        private bool _contentLoaded;
+      internal Canvas ContentPanel;
 
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            Application.LoadComponent(this, new Uri("/4_In_A_Row_SL;component/MainMenu.xaml", UriKind.Relative));
-            this.LayoutRoot = (Grid)base.FindName("LayoutRoot");
-            this.ContentPanel = (Canvas)base.FindName("ContentPanel");
+      private bool _contentLoaded;
+
+      public void InitializeComponent() {
+        if (this._contentLoaded) {
+          return;
+        }
+        this._contentLoaded = true;
+        Application.LoadComponent(this, new Uri("/4_In_A_Row_SL;component/GamePage.xaml", UriKind.Relative));
+        this.LayoutRoot = (Grid)base.FindName("LayoutRoot");
+        this.ContentPanel = (Canvas)base.FindName("ContentPanel");
+      }
+
+      GameItems gi;
+      List<int> playersMode;
+      DispatcherTimer moveTimer;
+      bool tapReady;
+
+      public GamePage() {
+        InitializeComponent();
+
+        moveTimer = new DispatcherTimer();
+        moveTimer.Interval = new TimeSpan(0, 0, 0, 0, 750);
+        moveTimer.Tick += new EventHandler(playMove);    
+      }
+
+      private void initGamePage() {
+        // GameItems is built once per page, so the controls are not added to the panel again on
+        // restart.
+        if (gi == null) {
+          gi = new GameItems(playersMode);
+          gi.gameOver += new GameItems.GameOver(gi_gameOver);
+
+          // we initalize the number of rows for this mobile project
+          gi.Game.ROWS = 6;
+
+          // Remove drops only the first -1 entry, and it runs after GameItems has been built from
+          // the list.
+          playersMode.Remove(-1);
+
+          foreach (Button tok in gi.TokensList) {
+            ContentPanel.Children.Add(tok);
+          }
+
+          ContentPanel.Children.Add(gi.BgImage);
         }
 
-        GameItems gi;
-        DispatcherTimer  moveTimer;
-        int timerCounter;
-        Random rand;
-        TextBlock[] lbls;
-        Dictionary<int, string> statusesDict;
-        string[] playerOptions = new  string[] {"Off", "Human", "Comp\nStupid", "Comp\nSmart", "Comp\nGenius"};
-        /// <summary>
-        /// Tag values stored on each label use these codes, so statusesDict keys and
-        /// MainMenuLabel_Tap's wraparound must stay in step with them.
-        /// </summary>
-        int[] playerStatus = new int[] { -1, 0, 1, 2, 3 }; //-1 -  Off,0 - Human,1 - Comp Stupid,2 - Comp Smart, 3 - Comp Genius
-        Button[] levelTokens;
-        List<int> playersMode;
-        List<Thickness> centerThickness;
+        gi.restartGame();
+        moveTimer.Start();
+      }
 
-        //constructor
-        public MainMenu()
-        {
-            InitializeComponent();
-            this.centerThickness = new List<Thickness>();
-            // Padding per status, indexed by status + 1, so index 0 is Off and index 1 is Human.
-            this.centerThickness.Add(new Thickness(16,14,0,0));
-            this.centerThickness.Add(new Thickness(0, 14,0, 0));
-            this.centerThickness.Add(new Thickness(1, 1, 0, 0));
-            this.centerThickness.Add(new Thickness(1, 1, 0, 0));
-            this.centerThickness.Add(new Thickness(1, 1, 0, 0));
-            statusesDict = new Dictionary<int, string>();
-            statusesDict.Add(-1, "Off"); 
-            statusesDict.Add(0, "Human"); 
-            statusesDict.Add(1, "Comp\nStupid"); 
-            statusesDict.Add(2, "Comp\nSmart"); 
-            statusesDict.Add(3, "Comp\nGenius"); 
-            this.rand = new Random();
-            this.playersMode = new List<int>();
-            // All three demo players are level 1, so every demo move comes from findBestMove at
-            // level 1.
-            playersMode.Add(1);
-            playersMode.Add(1);
-            playersMode.Add(1);
-            gi = new GameItems(playersMode);
-            // Set after GameItems has sized the board at 6 rows, so only 4 of 6 rows are used;
-            // drop heights shift by MAX_ROWS - ROWS to keep tokens at the bottom.
-            gi.Game.ROWS = 4;
-            timerCounter = 0;
-            moveTimer = new DispatcherTimer();
-            moveTimer.Interval = new TimeSpan(0, 0, 0, 0, 300);
-            moveTimer.Tick += new EventHandler(playMove);
-            // Tokens are added before the background image so they draw behind it.
-            foreach (Button item in gi.TokensList)
-            {
-                this.ContentPanel.Children.Add(item);
-            }
-            this.levelTokens = new Button[3];
-            for (int i = 0; i < 3; i++)
-            {
-                // Takes the last three tokens added, which sit at the end of Children here because
-                // nothing else has been added yet; adding children before this loop would pick the
-                // wrong buttons.
-                Button b = (Button) this.ContentPanel.Children[this.ContentPanel.Children.Count - 3 + i];
-                // Column offset follows tokenDropAnimation's col * 105 + 25, placing these tokens
-                // above columns 2 to 4; for i = 0 that is 235.
-                b.Margin = new Thickness(((i + 2) * 105 +  25 ),-35,0,0);
-                b.Tag = i;
-                this.levelTokens[i] = b;
-            }
-            this.ContentPanel.Children.Add(gi.BgImage);
-            this.ContentPanel.Tap += new EventHandler<GestureEventArgs>(ContentPanel_Tap);
-            this.lbls = new TextBlock[4];
-           
-            for (int i = 0; i < 4; i++)
-            {
-                lbls[i] = new TextBlock();
-                lbls[i].VerticalAlignment = VerticalAlignment.Top;
-                lbls[i].HorizontalAlignment = HorizontalAlignment.Left;
-                // Places labels over columns 2 to 5 so they line up with the column picked in
-                // ContentPanel_Tap.
-                lbls[i].Margin = new Thickness(gi.ColWidth * (2+i)+ (5-i)*8, 90, 0, 0);
-                if (i != 3)
-                {
-                    lbls[i].Padding = this.centerThickness[i+1];
-                    lbls[i].Text = playerOptions[i+1];
-                    // Tag starts as the status code, 0 for Human through 2 for Comp Smart,
-                    // matching the text just set.
-                    lbls[i].Tag = i;      
-                }
-                else
-                {
-                    lbls[i].Text = "Start";
-                    lbls[i].Padding = new Thickness(10, 14, 0, 0);
-                    lbls[i].Tap += new EventHandler<GestureEventArgs>(Start_Tap);
-
-                }
-                ContentPanel.Children.Add(lbls[i]);
-            }
-            gi.gameOver += new GameItems.GameOver(gi_gameOver);
-            moveTimer.Start();
+      protected override void OnNavigatedTo(NavigationEventArgs e) {
+        playersMode = new List<int>();
+        // Assumes the keys run Player1..PlayerN without gaps; a missing key or a non-numeric value
+        // throws.
+        for (int index = 1; index <= this.NavigationContext.QueryString.Count; index++) {
+          int val = Int32.Parse(this.NavigationContext.QueryString["Player" + index]);
+          playersMode.Add(val);
         }
 
-        void ContentPanel_Tap(object sender, GestureEventArgs e)
-        {
-            Point point = e.GetPosition(ContentPanel);
-            // Column index from the tap's x; columns 2 to 4 cycle player labels and column 5
-            // starts the game, anything else is ignored.
-            int sel = (int)(point.X) / gi.ColWidth;
-            switch (sel)
-            {
-                case 2:
-                    MainMenuLabel_Tap(lbls[0], e);
-                    break;
-                case 3:
-                    MainMenuLabel_Tap(lbls[1], e);
-                    break;
-                case 4:
-                    MainMenuLabel_Tap(lbls[2], e);
-                    break;
-                case 5:
-                    Start_Tap(lbls[3], e);
-                    break;
-                default:
-                    return;
-            }
+        initGamePage();
+      }
+
+      protected override void OnNavigatedFrom(NavigationEventArgs e) {
+        // stop the game timer loop
+        if (moveTimer != null)
+          moveTimer.Stop();
+      }
+
+      private void gi_gameOver(string winner) {
+        if (winner.Equals("Tie")) {
+          MessageBox.Show("There is a tie, try to play again...");
+        }
+        else {
+          MessageBox.Show(String.Format("The Winner is the {0} Player", winner));
         }
 
-        void Start_Tap(object sender, GestureEventArgs e)
-        {
-            if (countOnPlayers() > 1) {
-                // Placeholder {0} is passed but never used; the query carries the three label Tags
-                // as status codes, with -1 for off.
-                NavigationService.Navigate(new Uri(string.Format("/GamePage.xaml?Player1={1}&Player2={2}&Player3={3}",                                                                                                     countOnPlayers(), lbls[0].Tag, lbls[1].Tag, lbls[2].Tag), UriKind.Relative));
-            }
-            else {
-                MessageBox.Show("Only one player can be off"); 
-            }
-        }
+        restartGame();
+      }
 
-        private int countOnPlayers(){
-            int count = 0;
-            for (int i = 0; i < 3; i++)
-                if(!lbls[i].Text.Equals(playerOptions[0])){
-                    count++;
-                }
-            return count;
-        }
-
-        void MainMenuLabel_Tap(object sender, GestureEventArgs e)
-        {
-            TextBlock tb = (TextBlock)sender;
-            // Steps to the next status: -1→0→1→2→3→-1. With 5 entries, 3+1 = 4 stays 4 after % 5,
-            // so the explicit check maps it back to -1.
-            int index = Convert.ToInt32(tb.Tag) + 1;
-            index = index % this.statusesDict.Count;
+      private void ContentPanel_Tap(object sender, System.Windows.Input.GestureEventArgs e) {
+        if (tapReady && !gi.Game.isGameBoardFull()) {
+          tapReady = false;
           
-            if (index == 4)
-                index = -1;
-            tb.Padding = this.centerThickness[index + 1];
-            tb.Text = this.statusesDict[index];
-            tb.Tag = index;
+          Point p = e.GetPosition(ContentPanel);
+          // Turn doubles as a child index, so the token for the current turn must sit at that
+          // position; this relies on the tokens being added before the background image.
+          Button tokenToDrop = (Button)ContentPanel.Children[gi.Game.Turn];
+          // The column comes from the tap's X divided by the column width, e.g. X=250 with
+          // ColWidth=68 gives column 3.
+          gi.tokenDropAnimation(tokenToDrop, (int)p.X / gi.ColWidth);
         }
-
-        void playMove(object sender, EventArgs e)
-        {
-           
-            // Timer index doubles as the token index, so it must stay below the token count; any
-            // winner also stops the demo.
-            if (timerCounter < gi.Game.ROWS * gi.Game.COLS && gi.WinnerToken == -1)
-            {
-                this.gi.computerMove(timerCounter, this.playersMode[gi.Game.Turn % gi.Game.NumOfPlayers]);
-            }
-            else
-            {
-                moveTimer.Stop();
-            }
-            timerCounter++;
+        else if (gi.Game.isGameBoardFull()) {
+          gi_gameOver("Tie");
         }
+      }
 
-        /// <summary>
-        /// Demo restarts itself after each finished game instead of reporting the winner.
-        /// </summary>
-        void gi_gameOver(string winner)
-        {
-            timerCounter = 0;
-            gi.restartGame();
-            moveTimer.Start();
+      private void playMove(object sender, EventArgs e) {
+        // A mode above zero marks a computer player, and its value is passed on to computerMove.
+        if (playersMode[gi.Game.Turn % gi.Game.NumOfPlayers] > 0) {
+          gi.computerMove(gi.Game.Turn, playersMode[gi.Game.Turn % gi.Game.NumOfPlayers]);
         }
+        // Taps are accepted only after a timer tick, so each tap is gated behind at least one 750
+        // ms interval.
+        tapReady = true;
+      }
 
-        void restartGame()
-        {
-            gi.restartGame();
-        }
-
-        /// <summary>
-        /// Stops the demo while the page is hidden; OnNavigatedTo resets the board before
-        /// restarting it.
-        /// </summary>
-        protected override void OnNavigatedFrom(NavigationEventArgs e)
-        {
-            restartGame();
-            moveTimer.Stop();
-
-        }
-
-        protected override void OnNavigatedTo(NavigationEventArgs e)
-        {
-            restartGame();
-            moveTimer.Start();
-        }
-
+      private void restartGame() {
+        initGamePage();
+      }
     }
 }
