@@ -223,6 +223,7 @@ namespace _4_In_A_Row_SL
 
         void restartGame()
         {
+            timerCounter = 0;
             gi.restartGame();
         }
 

@@ -214,10 +214,11 @@ namespace PhoneRuntime
         /// <summary>Raises Tap on the topmost element at the point and on each of its parents.</summary>
         public static void Tap(double x, double y)
         {
-            var e = new GestureEventArgs(new Point(x, y));
+            var point = new Point(x, y);
+            var e = new GestureEventArgs(point);
             Guard(() =>
             {
-                foreach (UIElement element in Hit(Application.Current.RootVisual, e.GetPosition(null)) ?? new List<UIElement>())
+                foreach (UIElement element in Hit(Application.Current.RootVisual, point) ?? new List<UIElement>())
                     element.RaiseTap(e);
             });
         }
@@ -280,11 +281,13 @@ namespace PhoneRuntime
                     return path;
                 }
             }
-            var area = element as FrameworkElement;
-            double top = area == null ? 0 : area.Margin.Top + Canvas.GetTop(element);
-            if (area != null && point.X >= area.Margin.Left && point.X < area.Margin.Left + area.Width
-                && point.Y >= top && point.Y < top + area.Height)
-                return new List<UIElement> { element };
+            // An element without Width and Height, such as a panel or a text, is hit through its kids alone.
+            if (element is FrameworkElement area)
+            {
+                double top = area.Margin.Top + Canvas.GetTop(element);
+                if (point.X >= area.Margin.Left && point.X < area.Margin.Left + area.Width && point.Y >= top && point.Y < top + area.Height)
+                    return new List<UIElement> { element };
+            }
             return null;
         }
     }
