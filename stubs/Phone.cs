@@ -62,8 +62,8 @@ namespace Microsoft.Phone.Controls
                 return false;
             }
             var page = (PhoneApplicationPage)Activator.CreateInstance(assembly.GetType((string)xaml.Attribute(Xaml.X + "Class"), true));
-            foreach (string pair in parts.Skip(1).SelectMany(query => query.Split('&')))
-                page.NavigationContext.QueryString[pair.Split('=')[0]] = pair.Split('=')[1];
+            foreach (string[] pair in parts.Skip(1).SelectMany(query => query.Split('&')).Select(pair => pair.Split('=')))
+                page.NavigationContext.QueryString[pair[0]] = pair[1];
             page.NavigationService = new NavigationService(this);
             if (Content != null)
                 backStack.Push((Content, this.source));
