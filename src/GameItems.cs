@@ -246,6 +246,8 @@ namespace _4_In_A_Row_SL
                 item.Sb.Stop();
                 
             }
+            gameEndTimer.Stop();
+            timerCounter = 0;
             endGame = false;
             winnerToken = -1;
             tapReady = true;
@@ -288,8 +290,9 @@ namespace _4_In_A_Row_SL
             jumpDone += 1;
             // Win replay starts only after the last queued bounce, replaying every move's bounce
             // three times before the timer reports the result.
-            if (jumpQueue.Count == 0 && winnerToken == game.Turn)
+            if (jumpQueue.Count == 0 && winnerToken == game.Turn && !endGame)
             {
+                endGame = true;
                 foreach (Move item in lastMoves)
                 {
                     item.Sb.RepeatBehavior = new RepeatBehavior(3);

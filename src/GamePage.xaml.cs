@@ -51,16 +51,16 @@ namespace _4_In_A_Row_SL {
           // we initalize the number of rows for this mobile project
           gi.Game.ROWS = 6;
 
-          // Remove drops only the first -1 entry, and it runs after GameItems has been built from
-          // the list.
-          playersMode.Remove(-1);
-
           foreach (Button tok in gi.TokensList) {
             ContentPanel.Children.Add(tok);
           }
 
           ContentPanel.Children.Add(gi.BgImage);
         }
+
+        // Remove drops only the first -1 entry, and it runs after GameItems has been built from
+        // the list.
+        playersMode.Remove(-1);
 
         gi.restartGame();
         moveTimer.Start();
@@ -79,9 +79,10 @@ namespace _4_In_A_Row_SL {
       }
 
       protected override void OnNavigatedFrom(NavigationEventArgs e) {
-        // stop the game timer loop
+        // stop the game timer loop and a pending end of game
         if (moveTimer != null)
           moveTimer.Stop();
+        gi.restartGame();
       }
 
       private void gi_gameOver(string winner) {
@@ -96,7 +97,7 @@ namespace _4_In_A_Row_SL {
       }
 
       private void ContentPanel_Tap(object sender, System.Windows.Input.GestureEventArgs e) {
-        if (tapReady && !gi.Game.isGameBoardFull()) {
+        if (tapReady && !gi.Game.isGameBoardFull() && playersMode[gi.Game.Turn % gi.Game.NumOfPlayers] == 0) {
           tapReady = false;
           
           Point p = e.GetPosition(ContentPanel);
@@ -104,8 +105,8 @@ namespace _4_In_A_Row_SL {
           // position; this relies on the tokens being added before the background image.
           Button tokenToDrop = (Button)ContentPanel.Children[gi.Game.Turn];
           // The column comes from the tap's X divided by the column width, e.g. X=250 with
-          // ColWidth=68 gives column 3.
-          gi.tokenDropAnimation(tokenToDrop, (int)p.X / gi.ColWidth);
+          // ColWidth=114 gives column 2; the last 2 pixels (X=798 and up) stay in column 6.
+          gi.tokenDropAnimation(tokenToDrop, Math.Min((int)p.X / gi.ColWidth, gi.Game.COLS - 1));
         }
         else if (gi.Game.isGameBoardFull()) {
           gi_gameOver("Tie");

@@ -127,6 +127,20 @@ namespace _4_In_A_Row_SL.Tests
             Assert.Equal(2, Placed.Count);
             Assert.EndsWith("green_token.png", Image(computer));
             Assert.Contains(computer.Margin.Left, new[] { 2 * 105 + 25.0, 3 * 105 + 25.0, 4 * 105 + 25.0 });
+            Phone.Tap(799, 200);
+            Assert.Equal(6 * 105 + 25, Placed.Last().Margin.Left);
+        }
+
+        [Fact]
+        public void ATapOnAComputersTurnDropsNothing()
+        {
+            TapColumn(5);
+            Assert.EndsWith("?Player1=0&Player2=1&Player3=2", addresses.Last());
+            Play("3");
+            Phone.Wait(0.75);
+            Assert.Equal(2, Placed.Count);
+            TapColumn(0);
+            Assert.Equal(2, Placed.Count);
         }
 
         [Fact]
@@ -152,6 +166,22 @@ namespace _4_In_A_Row_SL.Tests
             Phone.Wait(3);
             Assert.Contains("There is a tie, try to play again...", output.ToString());
             Assert.Empty(Placed);
+
+            // A tap on the full board shows the tie at once, and the board that follows is kept.
+            Play("333333222222444444011111155555500000666666");
+            Phone.Wait(1.5);
+            TapColumn(0);
+            Play("0");
+            Phone.Wait(3);
+            Assert.Equal(2, output.ToString().Split("There is a tie").Length - 1);
+            Assert.Single(Placed);
+
+            // Back while the win is shown shows no result on the menu.
+            Play("0101010");
+            Phone.Wait(0.5);
+            Assert.True(Phone.Back());
+            Phone.Wait(3);
+            Assert.Equal(1, output.ToString().Split("The Winner").Length - 1);
         }
 
         [Fact]
@@ -159,19 +189,19 @@ namespace _4_In_A_Row_SL.Tests
         {
             var menu = app.RootFrame.Content;
             Phone.Wait(3);
+            // Player 1 a computer too, so a game left running would go on dropping tokens.
+            TapColumn(2);
             TapColumn(5);
             Canvas game = Panel;
-            Play("0");
-            Phone.Wait(0.75);
-            int onTheGame = Placed.Count;
-            Assert.Equal(2, onTheGame);
+            Phone.Wait(1.4);
+            Assert.Single(Placed);
 
             Assert.True(Phone.Back());
             Assert.Same(menu, app.RootFrame.Content);
             Assert.Equal("/MainMenu.xaml", addresses.Last());
             Phone.Wait(0.3);
             Assert.Same(Panel.Children[0], Assert.Single(Placed));
-            Assert.Equal(onTheGame, game.Children.OfType<Button>().Count(token => token.Margin.Top == 0));
+            Assert.DoesNotContain(game.Children.OfType<Button>(), token => token.Margin.Top == 0);
 
             Assert.False(Phone.Back());
             Phone.Wait(1);
