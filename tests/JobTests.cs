@@ -189,7 +189,8 @@ namespace _4_In_A_Row_SL.Tests
         {
             var menu = app.RootFrame.Content;
             Phone.Wait(3);
-            // Player 1 a computer too, so a game left running would go on dropping tokens.
+            // Player 1 a computer too, so a game left running would go on dropping tokens; Back
+            // comes at 1.4 s, before the game's tick at 1.5 s that the menu's 0.3 s below spans.
             TapColumn(2);
             TapColumn(5);
             Canvas game = Panel;
