@@ -110,8 +110,6 @@ namespace _4_In_A_Row_SL
             }
             game = new GameLogic(idx);
             this.tokensList = new List<Button>();
-            double appHeight = Application.Current.Host.Content.ActualHeight;
-            double appWidth = Application.Current.Host.Content.ActualWidth;
             // 800 / 7 = 114 with integer division, so the tap column estimate and the 105-pixel
             // token placement differ slightly.
             colWidth = GameItems.WIDTH / game.COLS;

@@ -206,15 +206,7 @@ namespace System.Windows.Interop
 {
     public class SilverlightHost
     {
-        public Content Content { get; } = new Content();
         public Settings Settings { get; } = new Settings();
-    }
-
-    /// <summary>The phone's screen, in portrait.</summary>
-    public class Content
-    {
-        public double ActualWidth => 480;
-        public double ActualHeight => 800;
     }
 
     public class Settings
