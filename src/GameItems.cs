@@ -98,17 +98,17 @@ namespace _4_In_A_Row_SL
             gameEndTimer = new DispatcherTimer();
             gameEndTimer.Interval = new TimeSpan(0, 0, 0, 0, 600);
             gameEndTimer.Tick += new EventHandler(pendingEndGameAnimation);
-            int idx = 0;
+            int numOfPlayers = 0;
             // Counts players not set to -1; this count sizes GameLogic and cycles the token
             // brushes.
             for (int i = 0; i < playersMode.Count; i++)
             {
                 if (playersMode[i] != -1)
                 {
-                    idx++;
+                    numOfPlayers++;
                 }
             }
-            game = new GameLogic(idx);
+            game = new GameLogic(numOfPlayers);
             this.tokensList = new List<Button>();
             // 800 / 7 = 114 with integer division, so the tap column estimate and the 105-pixel
             // token placement differ slightly.
@@ -121,28 +121,25 @@ namespace _4_In_A_Row_SL
             // among active players, matching Turn % NumOfPlayers.
             if(playersMode[0] != -1){
                  ImageBrush yellow = new ImageBrush();
-                 BitmapImage ybmi = new BitmapImage(new Uri("images\\yellow_token.png", UriKind.Relative));
-                 yellow.ImageSource = ybmi;
+                 yellow.ImageSource = new BitmapImage(new Uri("images\\yellow_token.png", UriKind.Relative));
                  tokenBrushesList.Add(yellow);
                  playerColors.Add("Yellow");
             }
             if(playersMode[1] != -1){
                 ImageBrush red = new ImageBrush();
-                BitmapImage rbmi = new BitmapImage(new Uri("images\\red_token.png", UriKind.Relative));
-                red.ImageSource = rbmi;
+                red.ImageSource = new BitmapImage(new Uri("images\\red_token.png", UriKind.Relative));
                 tokenBrushesList.Add(red);
                 playerColors.Add("Red");
             }
             if(playersMode[2] != -1){
                 ImageBrush green = new ImageBrush();
-                BitmapImage gpmi = new BitmapImage(new Uri("images\\green_token.png", UriKind.Relative));
-                green.ImageSource = gpmi;
+                green.ImageSource = new BitmapImage(new Uri("images\\green_token.png", UriKind.Relative));
                 tokenBrushesList.Add(green);
                 playerColors.Add("Green");
             }
-            SolidColorBrush s1 = new SolidColorBrush(Color.FromArgb(0,0,0,0));
-            // One button per cell; token i gets brush i % idx, so buttons must be used in order
-            // for colours to follow the turn order.
+            SolidColorBrush transparentBrush = new SolidColorBrush(Color.FromArgb(0,0,0,0));
+            // One button per cell; token i gets brush i % numOfPlayers, so buttons must be used in
+            // order for colours to follow the turn order.
             for (int i = 0; i < game.ROWS * game.COLS; i++)
             {
                 Button newToken = new Button();
@@ -152,8 +149,8 @@ namespace _4_In_A_Row_SL
                 newToken.Height = tokenHeight;
                 newToken.Margin =outOfScreen;
                 newToken.Padding = new Thickness(0, 0, 0, 0);
-                newToken.Background = tokenBrushesList[i % idx];
-                newToken.BorderBrush = s1;
+                newToken.Background = tokenBrushesList[i % numOfPlayers];
+                newToken.BorderBrush = transparentBrush;
                 tokensList.Add(newToken);
             }
             //set bg
@@ -263,8 +260,8 @@ namespace _4_In_A_Row_SL
         private void firstTokenFall_Completed(object sender, EventArgs e)
         {
 
-            Storyboard token = (Storyboard)sender;
-            token.Stop();
+            Storyboard storyboard = (Storyboard)sender;
+            storyboard.Stop();
             if (jumpQueue.Count > 0)
             {
                 Move m = jumpQueue.Dequeue();
@@ -277,13 +274,13 @@ namespace _4_In_A_Row_SL
                 Storyboard.SetTargetProperty(jumping, new PropertyPath(Canvas.TopProperty));
                 Storyboard.SetTarget(jumping, m.Token);
                 anim.Children.Add(jumping);
-                anim.Completed += new EventHandler(secoundTokenFall_Completed);
+                anim.Completed += new EventHandler(secondTokenFall_Completed);
                 m.Sb = anim;
                 anim.Begin();
             }
         }
 
-        private void secoundTokenFall_Completed(object sender, EventArgs e)
+        private void secondTokenFall_Completed(object sender, EventArgs e)
         {
             jumpDone += 1;
             // Win replay starts only after the last queued bounce, replaying every move's bounce
@@ -330,14 +327,12 @@ namespace _4_In_A_Row_SL
         /// </summary>
         public void computerMove(int tokenIndex, int level)
         {
-            int sel;
-            sel = this.game.findBestMove(this.game.MultArr[game.Turn % game.NumOfPlayers], level);
-            bool b = this.game.isGameBoardFull();
+            int sel = this.game.findBestMove(this.game.MultArr[game.Turn % game.NumOfPlayers], level);
             if (sel != -1 && this.winnerToken == -1 && tokenIndex < this.game.ROWS * this.game.COLS)
             {
                 this.tokenDropAnimation(this.tokensList[tokenIndex], sel);
             }
-            else if (b && !this.endGame)
+            else if (this.game.isGameBoardFull() && !this.endGame)
             {
                 this.endGame = true;
                 this.gameEndTimer.Start();
