@@ -248,17 +248,17 @@ namespace _4_In_A_Row_SL.BL
 
         public int findRandomPosition(int minCol, int maxCol)
         {
-            int selectedRow = -1;
+            int selectedCol = -1;
             if(!isGameBoardFull()){
-                selectedRow = rand.Next(maxCol - minCol) + minCol;
+                selectedCol = rand.Next(maxCol - minCol) + minCol;
                 // Fallback loop picks any column; it ends because the board is not full, though a
                 // full column draws a new random pick.
-                while (tokenPlaceRowFinder(selectedRow, (turn % numOfPlayers) + 1, false) == -1)
+                while (tokenPlaceRowFinder(selectedCol, (turn % numOfPlayers) + 1, false) == -1)
                 {
-                    selectedRow = rand.Next(COLS);
+                    selectedCol = rand.Next(COLS);
                 }
             }
-            return selectedRow;
+            return selectedCol;
         }
 
         public bool isGameOver()
