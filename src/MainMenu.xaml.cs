@@ -162,9 +162,8 @@ namespace _4_In_A_Row_SL
         void Start_Tap(object sender, GestureEventArgs e)
         {
             if (countOnPlayers() > 1) {
-                // Placeholder {0} is passed but never used; the query carries the three label Tags
-                // as status codes, with -1 for off.
-                NavigationService.Navigate(new Uri(string.Format("/GamePage.xaml?Player1={1}&Player2={2}&Player3={3}",                                                                                                     countOnPlayers(), lbls[0].Tag, lbls[1].Tag, lbls[2].Tag), UriKind.Relative));
+                // The query carries the three label Tags as status codes, with -1 for off.
+                NavigationService.Navigate(new Uri(string.Format("/GamePage.xaml?Player1={0}&Player2={1}&Player3={2}", lbls[0].Tag, lbls[1].Tag, lbls[2].Tag), UriKind.Relative));
             }
             else {
                 MessageBox.Show("Only one player can be off"); 
